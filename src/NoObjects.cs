@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using FocusAnywhere.UI;
 using HarmonyLib;
 using UnityEngine;
 using UnityEngine.UI;
