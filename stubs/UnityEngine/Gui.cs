@@ -91,7 +91,10 @@ namespace UnityEngine
     {
         public Color textColor { get; set; }
 
-        internal GUIStyleState Copy() => new GUIStyleState { textColor = textColor };
+        /// The skin's "on" look; a button drawn with it is recorded as on.
+        internal bool OnLook;
+
+        internal GUIStyleState Copy() => new GUIStyleState { textColor = textColor, OnLook = OnLook };
     }
 
     public sealed class GUIStyle
@@ -143,7 +146,14 @@ namespace UnityEngine
         }
 
         public GUIStyle box { get; } = new GUIStyle { padding = new RectOffset(4, 4, 4, 4) };
-        public GUIStyle button { get; } = new GUIStyle { alignment = TextAnchor.MiddleCenter, padding = new RectOffset(6, 6, 3, 3) };
+        public GUIStyle button { get; } = new GUIStyle
+        {
+            alignment = TextAnchor.MiddleCenter,
+            padding = new RectOffset(6, 6, 3, 3),
+            onNormal = new GUIStyleState { OnLook = true },
+            onHover = new GUIStyleState { OnLook = true },
+            onActive = new GUIStyleState { OnLook = true }
+        };
         public GUIStyle label { get; } = new GUIStyle { padding = new RectOffset(2, 2, 3, 3) };
         public GUIStyle toggle { get; } = new GUIStyle { padding = new RectOffset(16, 0, 3, 0) };
     }
@@ -172,7 +182,7 @@ namespace UnityEngine
 
         public static bool Button(Rect position, string text, GUIStyle style)
         {
-            Draw("Button", text, null, position);
+            Draw("Button", text, style.normal.OnLook ? true : (bool?)null, position);
             return Take(position);
         }
 
