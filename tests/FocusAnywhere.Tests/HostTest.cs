@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // The plug-in and the stand-in engine keep static state: one test at a time.
@@ -20,6 +22,10 @@ namespace FocusAnywhere.Tests
             Directory.CreateDirectory(Folder);
             Console.SetOut(Log);
         }
+
+        internal static Settings S => Plugin.Settings;
+
+        protected static GameObject Prop(string name) => World.AllProps.Single(prop => prop.name == name);
 
         protected string ConfigPath => Path.Combine(Folder, "BepInEx", "config", Plugin.Guid + ".cfg");
 

@@ -6,10 +6,6 @@ namespace FocusAnywhere.Tests
 {
     public class RulesTests : HostTest
     {
-        private static Settings S => Plugin.Settings;
-
-        private static GameObject Prop(string name) => World.AllProps.Single(prop => prop.name == name);
-
         [Fact]
         public void ExceptionsParseCaseInsensitivelyKeepTheLastRepeatAllowColonsAndSkipBadEntries()
         {

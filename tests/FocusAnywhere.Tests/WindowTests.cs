@@ -8,8 +8,6 @@ namespace FocusAnywhere.Tests
 {
     public class WindowTests : HostTest
     {
-        private static Settings S => Plugin.Settings;
-
         private static bool Shows(string text) => Engine.Drawn.Any(control => (control.Text ?? "").Trim() == text);
 
         /// Opens the window by the icon and starts an activity from the menu.
@@ -121,12 +119,12 @@ namespace FocusAnywhere.Tests
 
             Run("click Manga", "frames 2");
             Assert.Equal(NoObjects.Activity + ": MD_Manga", S.Added.Value);
-            Assert.True(World.AllProps.Single(prop => prop.name == "MD_Manga").activeSelf);
+            Assert.True(Prop("MD_Manga").activeSelf);
             Assert.True(Shows("added"));
 
             Run("click Manga", "frames 2");
             Assert.Equal("", S.Added.Value);
-            Assert.False(World.AllProps.Single(prop => prop.name == "MD_Manga").activeSelf);
+            Assert.False(Prop("MD_Manga").activeSelf);
             Run("click Done", "frames 1");
             Assert.False(Shows("LEFT HAND"));
             Assert.True(Shows("Add item..."));
