@@ -72,7 +72,7 @@ namespace UnityEngine
 
         public void SetActive(bool value) => activeSelf = value;
 
-        public T GetComponent<T>() => _components.Where(component => !component.Destroyed).OfType<T>().FirstOrDefault();
+        public T GetComponent<T>() => _components.OfType<T>().FirstOrDefault();
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 

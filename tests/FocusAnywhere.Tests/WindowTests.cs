@@ -29,6 +29,7 @@ namespace FocusAnywhere.Tests
             Assert.True(S.Enabled.Value);
             Assert.Contains("Focus Anywhere off.", Log.ToString());
             Assert.Contains("Focus Anywhere on.", Log.ToString());
+            Assert.Contains(Engine.Drawn, control => control.Kind == "Label" && control.Text.EndsWith("Right-click: choose which objects show"));
 
             Run("rightclick Focus Anywhere", "frames 2");
             Assert.True(Shows("<b>FOCUS OBJECTS</b>"));
