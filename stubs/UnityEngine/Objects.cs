@@ -92,7 +92,10 @@ namespace UnityEngine
             component.gameObject = this;
             _components.Add(component);
             MonoBehaviour behaviour = component as MonoBehaviour;
-            if (behaviour != null) Engine.Behaviours.Add(behaviour);
+            if (behaviour == null) return;
+            // A copy made by Instantiate gets its own Awake.
+            behaviour.Awoken = false;
+            Engine.Behaviours.Add(behaviour);
         }
 
         internal void Remove(Component component)
