@@ -118,7 +118,7 @@ namespace UnityEngine
         public static int height => 1080;
     }
 
-    public enum KeyCode { None, Space, E, F, Q }
+    public enum KeyCode { None, Space, F, Q }
 
     public static class Input
     {

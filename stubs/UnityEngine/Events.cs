@@ -99,7 +99,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public enum EventTriggerType { PointerEnter, PointerExit }
 
     public class BaseEventData
     {

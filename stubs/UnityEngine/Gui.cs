@@ -178,8 +178,6 @@ namespace UnityEngine
 
         public static void DrawTexture(Rect position, Texture image) => Draw("Texture", "", null, position);
 
-        public static bool Button(Rect position, string text) => Button(position, text, skin.button);
-
         public static bool Button(Rect position, string text, GUIStyle style)
         {
             Draw("Button", text, style.normal.OnLook ? true : (bool?)null, position);
