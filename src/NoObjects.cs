@@ -171,7 +171,7 @@ namespace FocusAnywhere
             _appliedVersion = Choices.Version;
             FollowAdded();
 
-            bool mode = Plugin.Settings.Enabled.Value;
+            bool enabled = Plugin.Settings.Enabled.Value;
             int hidden = 0;
             bool deskHidden = false;
             foreach (Item item in Items)
@@ -179,7 +179,7 @@ namespace FocusAnywhere
                 if (item.Obj == null) continue;
                 // Added extras show only while the mod is enabled. Captured objects show when it
                 // is disabled, or when the player chose to show them.
-                bool show = item.Added ? mode : !mode || Choices.Shown(item.Part, item.Name);
+                bool show = item.Added ? enabled : !enabled || Choices.Shown(item.Part, item.Name);
                 if (item.Obj.activeSelf != show) item.Obj.SetActive(show);
                 // Added extras are not counted as hidden.
                 if (!show && !item.Added)

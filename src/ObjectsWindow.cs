@@ -144,11 +144,11 @@ namespace FocusAnywhere
         {
             // Desk, floaties and effects have no per-object rows; only their group toggles cover
             // them.
-            List<NoObjects.Item> extra = NoObjects.Current.Where(item => !item.Added
+            List<NoObjects.Item> captured = NoObjects.Current.Where(item => !item.Added
                 && (item.Part == Part.Placed || item.Part == Part.Hands || item.Part == Part.Headphones)).ToList();
             List<NoObjects.Item> added = NoObjects.Current.Where(item => item.Added).ToList();
             // At least one row, because an empty list still draws the "nothing here" line.
-            int objects = Mathf.Max(1, extra.Count + added.Count);
+            int objects = Mathf.Max(1, captured.Count + added.Count);
             string activity = NoObjects.Activity;
 
             bool canAdd = NoObjects.Focusing && activity != null && NoObjects.Addable.Count > 0;
@@ -204,9 +204,8 @@ namespace FocusAnywhere
 
             foreach (Part part in Parts.All)
             {
-                Part which = part;
-                ToggleRow(new Rect(left, y, width, RowHeight), Choices.GroupShown(which), Parts.Name(which), Parts.Help(which),
-                    (now) => Choices.SetGroup(which, now));
+                ToggleRow(new Rect(left, y, width, RowHeight), Choices.GroupShown(part), Parts.Name(part), Parts.Help(part),
+                    (now) => Choices.SetGroup(part, now));
                 y += HeaderHeight;
             }
             y += 6f;
@@ -214,14 +213,14 @@ namespace FocusAnywhere
             GUI.Label(new Rect(left, y, width, SectionHeight), "RIGHT NOW", _sectionStyle);
             y += SectionHeight;
 
-            if (extra.Count + added.Count == 0)
+            if (captured.Count + added.Count == 0)
             {
                 string nothing = NoObjects.Focusing ? "This activity has no objects of its own." : "Start an activity to list its objects here.";
                 GUI.Label(new Rect(left, y, width, RowHeight), nothing, _dimStyle);
                 y += HeaderHeight;
             }
 
-            foreach (NoObjects.Item item in extra)
+            foreach (NoObjects.Item item in captured)
             {
                 ObjectRow(new Rect(left, y, width, RowHeight), item);
                 y += HeaderHeight;
@@ -238,9 +237,7 @@ namespace FocusAnywhere
                 y += 4f;
                 if (GUI.Button(new Rect(left, y, AddButtonWidth, ButtonHeight), picking ? "Done" : "Add item...", _buttonStyle))
                 {
-                    // Taken now, because picking may differ by the time Update runs the click.
-                    bool open = !picking;
-                    _clicks.Add(() => { _picking = open; _pickScroll = Vector2.zero; });
+                    _clicks.Add(() => { _picking = !picking; _pickScroll = Vector2.zero; });
                 }
                 string note = picking ? "Ticked = added to this activity" : "from other activities";
                 GUI.Label(new Rect(left + AddButtonWidth + 8f, y, width - AddButtonWidth - 8f, ButtonHeight), note, _dimStyle);
@@ -405,7 +402,7 @@ namespace FocusAnywhere
                         string label = " " + (abbreviate ? Parts.ShortLabel(item.Label) : item.Label);
                         bool on = Choices.IsAdded(activity, item.Name);
                         bool now = GUI.Toggle(row, on, label, _pickStyle);
-                        if (now != on) { string key = item.Name; _clicks.Add(() => Choices.SetAdded(activity, key, now)); }
+                        if (now != on) _clicks.Add(() => Choices.SetAdded(activity, item.Name, now));
                     }
                     // Must advance exactly as PickContentHeight counts, or the last rows fall
                     // outside the view.
