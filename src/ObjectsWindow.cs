@@ -278,10 +278,10 @@ namespace FocusAnywhere
             // Null when the choices match no preset, so no button is highlighted.
             Choices.Preset? current = Choices.Current();
             // Two 6-pixel gaps; with the 320 inner width each button is about 102.7 wide.
-            float each = (r.width - 12f) / 3f;
+            float each = (r.width - ButtonGap * 2f) / 3f;
             PresetButton(new Rect(r.x, r.y, each, r.height), "Show all", Choices.Preset.All, current);
-            PresetButton(new Rect(r.x + each + 6f, r.y, each, r.height), "Hands only", Choices.Preset.HandsOnly, current);
-            PresetButton(new Rect(r.x + each * 2f + 12f, r.y, each, r.height), "Hide all", Choices.Preset.None, current);
+            PresetButton(new Rect(r.x + each + ButtonGap, r.y, each, r.height), "Hands only", Choices.Preset.HandsOnly, current);
+            PresetButton(new Rect(r.x + each * 2f + ButtonGap * 2f, r.y, each, r.height), "Hide all", Choices.Preset.None, current);
         }
 
 
@@ -384,7 +384,7 @@ namespace FocusAnywhere
             {
                 // Without a scrollbar, (320 - 6) / 2 = 157 per column; with one, (304 - 6) / 2 =
                 // 149.
-                float column = (view.width - ColumnGap) / 2f;
+                float column = (view.width - ColumnGap) / PickColumns;
                 float y = 0f;
                 foreach (KeyValuePair<Spot, List<NoObjects.Item>> group in groups)
                 {
